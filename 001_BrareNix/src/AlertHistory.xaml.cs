@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
+using BrareNix.Helpers;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -146,7 +147,7 @@ namespace BrareNix
             // The picker index is zero-based while the service's lakeid starts at 1, so index 0
             // (Utah Lake) is sent as lakeid=1. The threshold goes as the number 25, 30 or 35, not
             // the "25MPH" label.
-            var response = httpClient.GetAsync("https://api.midaren.example/api/AlertMap/GetAlertHistory?lakeid=" + (SelectedLake + 1) + "&threshold=" + ThresholdId).Result;
+            var response = httpClient.GetAsync(Settings.MidarenApi + "api/AlertMap/GetAlertHistory?lakeid=" + (SelectedLake + 1) + "&threshold=" + ThresholdId).Result;
             // On a non-success status the list keeps whatever it showed before; it is not cleared.
             if (response.IsSuccessStatusCode)
             {

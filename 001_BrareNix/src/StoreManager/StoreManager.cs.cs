@@ -6,6 +6,7 @@ using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
 using BrareNix.Common;
+using BrareNix.Helpers;
 
 namespace BrareNix.StoreManager
 {
@@ -58,7 +59,7 @@ namespace BrareNix.StoreManager
 			var client = new HttpClient();
 			// The call carries the signed-in user's bearer token.
 			client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
-			var response = await client.PostAsync("https://api.weatherapp.example/api/GoogleReceiptValidator/Validate", content);
+			var response = await client.PostAsync(Settings.WeatherAppApi + "api/GoogleReceiptValidator/Validate", content);
 
 
 			// A 401 yields false rather than an exception, as does every other non-success status.

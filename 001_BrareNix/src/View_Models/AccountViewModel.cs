@@ -12,6 +12,7 @@ using Plugin.InAppBilling;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using BrareNix.Common;
+using BrareNix.Helpers;
 using BrareNix.StoreManager;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -124,7 +125,7 @@ namespace BrareNix.View_Models
 
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
 
-                var uri = "https://api.lakealerts.example/api/AlertMap/TestAlert";
+                var uri = Settings.LakeAlertsApi + "api/AlertMap/TestAlert";
                 var result = await client.GetAsync(uri);
                 if (result.StatusCode == HttpStatusCode.Unauthorized)
                 {
@@ -171,7 +172,7 @@ namespace BrareNix.View_Models
 
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
              
-                var uri = "https://api.lakealerts.example/api/UserInfo/UpdateUserInfo";
+                var uri = Settings.LakeAlertsApi + "api/UserInfo/UpdateUserInfo";
                 var result = await client.PostAsync(uri, json);
                 if (result.StatusCode == HttpStatusCode.Unauthorized)
                 {
@@ -230,7 +231,7 @@ namespace BrareNix.View_Models
 
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
 
-                var uri = "https://api.lakealerts.example/api/UserInfo/RemoveAccount";
+                var uri = Settings.LakeAlertsApi + "api/UserInfo/RemoveAccount";
                 var result = client.GetAsync(uri).Result;
                 if (result.IsSuccessStatusCode)
                 {
@@ -410,7 +411,7 @@ namespace BrareNix.View_Models
 
             HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
-            var uri = "https://api.lakealerts.example/api/UserInfo/GetSubscriptions";
+            var uri = Settings.LakeAlertsApi + "api/UserInfo/GetSubscriptions";
             var result = client.GetAsync(uri).Result;
             if (result.StatusCode == HttpStatusCode.Unauthorized)
             {
@@ -506,7 +507,7 @@ namespace BrareNix.View_Models
             HttpClient client = new HttpClient();
             
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
-            var uri = "https://api.lakealerts.example/api/Auth/UserInfo";
+            var uri = Settings.LakeAlertsApi + "api/Auth/UserInfo";
             var result = client.GetAsync(uri).Result;
             if(result.StatusCode == HttpStatusCode.Unauthorized)
             {
@@ -651,7 +652,7 @@ namespace BrareNix.View_Models
 
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
 
-            var uri = "https://api.lakealerts.example/api/Location/UnsubscibeAlerts";
+            var uri = Settings.LakeAlertsApi + "api/Location/UnsubscibeAlerts";
             var result = await client.GetAsync(uri);
             if (result.StatusCode == HttpStatusCode.Unauthorized)
             {

@@ -6,10 +6,10 @@ using Xamarin.Forms;
 
 namespace BrareNix.View_Models
 {
-    public class AlertMapModel
+    public class AlertMapModel : INotifyPropertyChanged
     {
         public bool IsSubscribedToAlerts;
-        public string WebSource = "https://lakealerts.example/Home/MobileMap";
+        public string WebSource { get; set; } = "https://lakealerts.example/Home/MobileMap";
 
         public AlertMapModel()
         {

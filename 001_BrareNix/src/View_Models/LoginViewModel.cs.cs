@@ -11,7 +11,6 @@ using Newtonsoft.Json;
 using System.Threading.Tasks;
 using BrareNix.Common;
 using Plugin.FirebasePushNotification;
-using BrareNix.Services;
 using BrareNix.Helpers;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
@@ -130,7 +129,7 @@ namespace BrareNix.View_Models
                         }), System.Text.Encoding.UTF8, "application/json");
 
                         var client = new HttpClient();
-                        var response = await client.PostAsync("https://api.weatherapp.example/api/auth/login", content);
+                        var response = await client.PostAsync(Settings.WeatherAppApi + "api/auth/login", content);
 
                         if (response.IsSuccessStatusCode)
                         {

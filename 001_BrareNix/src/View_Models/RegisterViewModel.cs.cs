@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using BrareNix.Common;
 using Plugin.FirebasePushNotification;
 using System.Net;
-using BrareNix.Services;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Collections.Generic;
@@ -160,7 +159,7 @@ namespace BrareNix.View_Models
                         "application/json");
 
                         var client = new HttpClient();
-                        var response = await client.PostAsync("https://api.weatherapp.example/api/auth/register", content);
+                        var response = await client.PostAsync(Settings.WeatherAppApi + "api/auth/register", content);
 
                         if (response.IsSuccessStatusCode)
                         {
