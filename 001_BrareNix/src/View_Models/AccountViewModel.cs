@@ -601,12 +601,17 @@ namespace BrareNix.View_Models
         public List<InAppBillingProduct> Products { get; set; }
 
         /// <summary>
-        /// Clears stored tokens and login flags, drops push topics and sends OffLake before the
-        /// optional server call, then always returns to MainPage. Pass false where the server call
-        /// would resend UnAuthorized or the account is already gone.
+        /// Makes the optional server call first, while the token is still stored, then clears
+        /// stored tokens and login flags, drops push topics and sends OffLake, and always returns
+        /// to MainPage. Pass false where the server call would resend UnAuthorized or the account
+        /// is already gone.
         /// </summary>
         async Task LogoutClicked(bool webcall = true)
         {
+            if (webcall)
+            {
+                await UnsubscribeWebCall();
+            }
             // Remove Tokens
             SecureStorage.Remove("auth_token");
             SecureStorage.Remove("token_expiration");
@@ -619,10 +624,6 @@ namespace BrareNix.View_Models
             // Sent with this view model as sender; only subscribers registered for
             // AccountViewModel receive it.
             MessagingCenter.Send(this, "OffLake");
-            if (webcall)
-            {
-                await UnsubscribeWebCall();
-            }
             //Navigate to main page
             Application.Current.MainPage = new MainPage();
         }
