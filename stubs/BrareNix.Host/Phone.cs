@@ -127,9 +127,11 @@ namespace BrareNix.Host
             }
         }
 
-        // Android sends Appearing to a new root page and to each tab as it is shown.
+        // Android enables each page it shows (DisplayAlert waits for that) and sends Appearing to a
+        // new root page and to each tab as it is shown.
         void Appear(Page page)
         {
+            typeof(VisualElement).GetProperty(nameof(VisualElement.IsPlatformEnabled)).SetValue(page, true);
             tabs = (page as NavigationPage)?.CurrentPage as TabbedPage ?? page as TabbedPage;
             if (tabs != null)
             {
