@@ -25,7 +25,7 @@ namespace BrareNix.Api
     /// </summary>
     public class Store
     {
-        public static readonly TimeSpan TokenLifetime = TimeSpan.FromDays(1);
+        static readonly TimeSpan TokenLifetime = TimeSpan.FromDays(1);
 
         readonly ConcurrentDictionary<string, Account> accounts = new ConcurrentDictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
         readonly ConcurrentDictionary<string, Session> sessions = new ConcurrentDictionary<string, Session>();

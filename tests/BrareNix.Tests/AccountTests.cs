@@ -9,13 +9,12 @@ namespace BrareNix.Tests
 {
     public class AccountTests : AppTest
     {
-        readonly Account account = NewAccountWithPhone();
+        readonly Account account;
 
-        static Account NewAccountWithPhone()
+        public AccountTests()
         {
-            var account = Server.Store.Register(Guid.NewGuid().ToString("N") + "@example.com", "secret1", "Ann", "Lee");
+            account = NewAccount();
             account.Phone = "+15551234567";
-            return account;
         }
 
         void OpenAccount(Account signingIn)

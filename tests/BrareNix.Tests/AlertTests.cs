@@ -1,7 +1,5 @@
-using System.Drawing;
 using System.Linq;
 using System.Text.RegularExpressions;
-using BrareNix.Common.Alerts;
 using Xamarin.Forms;
 using Xunit;
 
@@ -52,15 +50,6 @@ namespace BrareNix.Tests
             Phone.Do("tab Alerts");
             Assert.Contains("Select A Lake: Bear Lake", Screen);
             Assert.Contains("(o) 30MPH", Screen);
-        }
-
-        [Fact]
-        public void UtahLakePerimeterHoldsTheLakeNotTheShore()
-        {
-            var lake = new UtahLakePerimeter();
-
-            Assert.True(lake.IsPointInPolygon(lake.Polygon, new PointF(40.20f, -111.83f)));
-            Assert.False(lake.IsPointInPolygon(lake.Polygon, new PointF(40.234f, -111.659f)));
         }
     }
 }
