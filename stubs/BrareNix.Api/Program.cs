@@ -32,7 +32,10 @@ namespace BrareNix.Api
             builder.Services.AddSingleton<Store>();
             var app = builder.Build();
             var store = app.Services.GetRequiredService<Store>();
-            var readings = Path.Combine(AppContext.BaseDirectory, "readings.csv");
+            // The wind readings of every lake, newest first, read once from the data file.
+            var readings = File.ReadLines(Path.Combine(AppContext.BaseDirectory, "readings.csv")).Skip(1).Select(l => l.Split(','))
+                .Select(f => (Lake: int.Parse(f[0]), Time: DateTime.Parse(f[1], CultureInfo.InvariantCulture), Wind: int.Parse(f[2]), Gust: int.Parse(f[3])))
+                .OrderByDescending(r => r.Time).ToList();
 
             app.MapPost("/api/auth/register", (RegisterRequest r) =>
             {
@@ -105,10 +108,7 @@ namespace BrareNix.Api
             {
                 if (lakeid < 1 || lakeid > Lakes.Length)
                     return Results.NotFound();
-                var lake = File.ReadLines(readings).Skip(1).Select(l => l.Split(','))
-                    .Where(f => int.Parse(f[0]) == lakeid)
-                    .Select(f => (Time: DateTime.Parse(f[1], CultureInfo.InvariantCulture), Wind: int.Parse(f[2]), Gust: int.Parse(f[3])))
-                    .OrderByDescending(r => r.Time).ToList();
+                var lake = readings.Where(r => r.Lake == lakeid).ToList();
                 return Results.Ok(lake.Where(r => r.Wind >= threshold).Select(r => new
                 {
                     Message = $"Wind {r.Wind} MPH, gusts {r.Gust} MPH on {Lakes[lakeid - 1]}",
