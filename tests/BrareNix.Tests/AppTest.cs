@@ -61,10 +61,10 @@ namespace BrareNix.Tests
             return match.Groups[1].Value;
         }
 
-        protected Account NewAccount(string password = "secret1")
+        protected Account NewAccount()
         {
             var email = Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
-            return Server.Store.Register(email, password, "Ann", "Lee");
+            return Server.Store.Register(email, "secret1", "Ann", "Lee");
         }
 
         protected void SignIn(Account account)
