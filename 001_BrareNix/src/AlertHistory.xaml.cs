@@ -142,17 +142,29 @@ namespace BrareNix
             SetTheshold();
         }
 
-        void RefreshAlertsWebCall() {
-            var httpClient = new HttpClient();
-            // The picker index is zero-based while the service's lakeid starts at 1, so index 0
-            // (Utah Lake) is sent as lakeid=1. The threshold goes as the number 25, 30 or 35, not
-            // the "25MPH" label.
-            var response = httpClient.GetAsync(Settings.MidarenApi + "api/AlertMap/GetAlertHistory?lakeid=" + (SelectedLake + 1) + "&threshold=" + ThresholdId).Result;
-            // On a non-success status the list keeps whatever it showed before; it is not cleared.
-            if (response.IsSuccessStatusCode)
+        async void RefreshAlertsWebCall() {
+            int lake = SelectedLake, threshold = ThresholdId;
+            try
             {
-                var data = JsonConvert.DeserializeObject<List<BrareNix.Common.Alert>>(response.Content.ReadAsStringAsync().Result);
-                Alerts.ItemsSource = data;
+                // The picker index is zero-based while the service's lakeid starts at 1, so index 0
+                // (Utah Lake) is sent as lakeid=1. The threshold goes as the number 25, 30 or 35, not
+                // the "25MPH" label.
+                using (var httpClient = new HttpClient())
+                using (var response = await httpClient.GetAsync(Settings.MidarenApi + "api/AlertMap/GetAlertHistory?lakeid=" + (lake + 1) + "&threshold=" + threshold))
+                {
+                    // On a non-success status, a failed request or a reply overtaken by a newer
+                    // choice, the list keeps whatever it showed before; it is not cleared.
+                    if (response.IsSuccessStatusCode)
+                    {
+                        var data = JsonConvert.DeserializeObject<List<BrareNix.Common.Alert>>(await response.Content.ReadAsStringAsync());
+                        if (lake == SelectedLake && threshold == ThresholdId)
+                            Alerts.ItemsSource = data;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
             }
         }
     }

@@ -44,12 +44,20 @@ namespace BrareNix.Tests
             Assert.NotEmpty(bear35);
             Assert.All(bear35, speed => Assert.True(speed >= 35));
             Tap("( ) 30MPH");
-            Assert.True(Speeds("Bear Lake").Length > bear35.Length);
+            var bear30 = Speeds("Bear Lake");
+            Assert.True(bear30.Length > bear35.Length);
 
             Phone.Do("tab Map");
             Phone.Do("tab Alerts");
             Assert.Contains("Select A Lake: Bear Lake", Screen);
             Assert.Contains("(o) 30MPH", Screen);
+
+            // Offline, the list keeps what it showed.
+            GoOffline();
+            Tap("Refresh Alerts");
+            Phone.Do("tab Map");
+            Phone.Do("tab Alerts");
+            Assert.Equal(bear30, Speeds("Bear Lake"));
         }
     }
 }

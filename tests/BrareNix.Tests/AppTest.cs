@@ -1,7 +1,10 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using BrareNix.Api;
+using BrareNix.Helpers;
 using BrareNix.Host;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
@@ -65,6 +68,16 @@ namespace BrareNix.Tests
         {
             var email = Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
             return Server.Store.Register(email, "secret1", "Ann", "Lee");
+        }
+
+        // Points the app at a local port where nothing listens, as if the phone had no network.
+        protected static void GoOffline()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var address = "http://" + listener.LocalEndpoint + "/";
+            listener.Stop();
+            Settings.WeatherAppApi = Settings.LakeAlertsApi = Settings.MidarenApi = address;
         }
 
         protected void SignIn(Account account)
