@@ -58,9 +58,12 @@ namespace BrareNix.Api
 
             app.MapPost("/api/UserInfo/UpdateUserInfo", (HttpRequest request, UpdateUserInfoRequest r) => WithAccount(store, request, a =>
             {
+                // A phone number is ten digits, or empty for none.
+                if (!string.IsNullOrEmpty(r.PhoneNumber) && (r.PhoneNumber.Length != 10 || !r.PhoneNumber.All(char.IsDigit)))
+                    return Results.BadRequest();
                 a.FirstName = r.FirstName;
                 a.LastName = r.LastName;
-                a.Phone = r.PhoneNumber != null && r.PhoneNumber.Length == 10 && r.PhoneNumber.All(char.IsDigit) ? "+1" + r.PhoneNumber : null;
+                a.Phone = string.IsNullOrEmpty(r.PhoneNumber) ? null : "+1" + r.PhoneNumber;
                 return Results.Ok();
             }));
 

@@ -34,6 +34,12 @@ namespace BrareNix.Tests
             Tap("Sign Out");
             OpenAccount(NewAccount());
             Assert.Contains(": not added", Screen);
+
+            // Offline, the tab keeps what it showed.
+            GoOffline();
+            Phone.Do("tab Map");
+            Phone.Do("tab Account");
+            Assert.Contains("First Name: Ann", Screen);
         }
 
         [Fact]
@@ -49,6 +55,16 @@ namespace BrareNix.Tests
 
             Assert.Equal(("Bo", "Ray", "+15559876543"), (account.FirstName, account.LastName, account.Phone));
             Assert.Contains(": (555) 987-6543", Screen);
+
+            // With no phone added, only the names change.
+            Tap("Sign Out");
+            var phoneless = NewAccount();
+            OpenAccount(phoneless);
+            Type("First Name", "Cy");
+            Tap("Update");
+            Assert.Contains("Update Sucessful", Screen);
+            Answer("Ok");
+            Assert.Equal(("Cy", null), (phoneless.FirstName, phoneless.Phone));
         }
 
         [Fact]
@@ -103,6 +119,13 @@ namespace BrareNix.Tests
             Assert.Null(SecureStorage.GetAsync("auth_token").Result);
             Assert.False((bool)Application.Current.Properties["isLogged"]);
             Assert.IsType<MainPage>(Page);
+
+            // Offline, the session is still cleared.
+            OpenAccount(account);
+            GoOffline();
+            Tap("Sign Out");
+            Assert.Null(SecureStorage.GetAsync("auth_token").Result);
+            Assert.IsType<MainPage>(Page);
         }
 
         [Fact]
@@ -119,6 +142,18 @@ namespace BrareNix.Tests
             Answer("Ok");
 
             Assert.Null(Server.Store.Find(account.Email));
+            Assert.Null(SecureStorage.GetAsync("auth_token").Result);
+            Assert.IsType<MainPage>(Page);
+
+            // Offline, the account stays and the session ends.
+            var kept = NewAccount();
+            OpenAccount(kept);
+            GoOffline();
+            Tap("Remove Account");
+            Answer("Yes");
+            Assert.Contains("There was an error removing your account", Screen);
+            Answer("Ok");
+            Assert.Same(kept, Server.Store.Find(kept.Email));
             Assert.Null(SecureStorage.GetAsync("auth_token").Result);
             Assert.IsType<MainPage>(Page);
         }

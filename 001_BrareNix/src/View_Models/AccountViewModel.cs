@@ -114,32 +114,32 @@ namespace BrareNix.View_Models
         private async Task TestAlertClicked()
         {
             IsBusy = true;
+            OnPropertyChanged("IsBusy");
             try
             {
                 //get auth token
                 string savedToken = SecureStorage.GetAsync("auth_token").Result;
                 string authToken = savedToken;
 
-                HttpClient client = new HttpClient();
-
-
-                client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
-
-                var uri = Settings.LakeAlertsApi + "api/AlertMap/TestAlert";
-                var result = await client.GetAsync(uri);
-                if (result.StatusCode == HttpStatusCode.Unauthorized)
+                using (HttpClient client = new HttpClient())
                 {
-                    //Trigger Unauthorized message
-                    MessagingCenter.Send(this, "UnAuthorized");
-                }
+                    client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
 
-                client.Dispose();
+                    var uri = Settings.LakeAlertsApi + "api/AlertMap/TestAlert";
+                    var result = await client.GetAsync(uri);
+                    if (result.StatusCode == HttpStatusCode.Unauthorized)
+                    {
+                        //Trigger Unauthorized message
+                        MessagingCenter.Send(this, "UnAuthorized");
+                    }
+                }
             }
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
             }
             IsBusy = false;
+            OnPropertyChanged("IsBusy");
         }
 
         /// <summary>
@@ -156,35 +156,35 @@ namespace BrareNix.View_Models
                 string authToken = savedToken;
                 
                 // Phone is sent without the display punctuation, e.g. "(555) 123-4567" becomes
-                // "5551234567". Property names are camel-cased to match the API's JSON.
+                // "5551234567", and empty while it still reads "not added". Property names are
+                // camel-cased to match the API's JSON.
                 HttpContent json = new StringContent(JsonConvert.SerializeObject(new UpdateUserInfoViewModel
                 {
                     FirstName = FirstName,
                     LastName = LastName,
-                    PhoneNumber = FormatPhone(Phone)
+                    PhoneNumber = Phone == "not added" ? "" : FormatPhone(Phone)
                 }, new JsonSerializerSettings
                 {
                     ContractResolver = new CamelCasePropertyNamesContractResolver()
                 }), Encoding.UTF8, "application/json");
 
-                HttpClient client = new HttpClient();
-
-
-                client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
-             
-                var uri = Settings.LakeAlertsApi + "api/UserInfo/UpdateUserInfo";
-                var result = await client.PostAsync(uri, json);
-                if (result.StatusCode == HttpStatusCode.Unauthorized)
+                using (HttpClient client = new HttpClient())
                 {
-                    //Trigger Unauthorized message
-                    MessagingCenter.Send(this, "UnAuthorized");
-                    
+                    client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
+
+                    var uri = Settings.LakeAlertsApi + "api/UserInfo/UpdateUserInfo";
+                    var result = await client.PostAsync(uri, json);
+                    if (result.StatusCode == HttpStatusCode.Unauthorized)
+                    {
+                        //Trigger Unauthorized message
+                        MessagingCenter.Send(this, "UnAuthorized");
+
+                    }
+                    else if (result.StatusCode == HttpStatusCode.OK)
+                    {
+                        await Application.Current.MainPage.DisplayAlert("Update Sucessful", "Your account has been updated.", "Ok");
+                    }
                 }
-                else if (result.StatusCode == HttpStatusCode.OK)
-                {
-                    await Application.Current.MainPage.DisplayAlert("Update Sucessful", "Your account has been updated.", "Ok");
-                }
-                client.Dispose();
                 // Reloads from the server whatever the status, which puts the fields back into
                 // display form.
                 GetAccountInfo();
@@ -232,8 +232,17 @@ namespace BrareNix.View_Models
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
 
                 var uri = Settings.LakeAlertsApi + "api/UserInfo/RemoveAccount";
-                var result = client.GetAsync(uri).Result;
-                if (result.IsSuccessStatusCode)
+                HttpResponseMessage result = null;
+                try
+                {
+                    result = await client.GetAsync(uri);
+                }
+                catch (Exception ex)
+                {
+                    System.Console.WriteLine(ex.Message);
+                }
+                // A request that fails, offline say, takes the failure path below.
+                if (result != null && result.IsSuccessStatusCode)
                 {
                     await Application.Current.MainPage.DisplayAlert("Sucess", "Your account has been removed and you will be logged out now.", "Ok");
                     // The account is gone, so false skips the server unsubscribe call; the failure
@@ -410,72 +419,80 @@ namespace BrareNix.View_Models
             string authToken = savedToken;
 
             HttpClient client = new HttpClient();
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
-            var uri = Settings.LakeAlertsApi + "api/UserInfo/GetSubscriptions";
-            var result = client.GetAsync(uri).Result;
-            if (result.StatusCode == HttpStatusCode.Unauthorized)
+            try
             {
-                // Remove Tokens
-                SecureStorage.Remove("auth_token");
-                SecureStorage.Remove("token_expiration");
-                SecureStorage.Remove("user_id");
-                // Change Logged In status.
-                Application.Current.Properties["isLogged"] = false;
-                Application.Current.Properties["isOnLake"] = false;
-                CrossFirebasePushNotification.Current.UnsubscribeAll();
-                IsLoggedIn = false;
-                NotLoggedIn = true;
-                OnPropertyChanged("IsLoggedIn");
-                OnPropertyChanged("NotLoggedIn");
-            }
-            // A 401 is not a success status, so this block never runs after the one above.
-            if (result.IsSuccessStatusCode)
-            {
-                var content = result.Content.ReadAsStringAsync().Result;
-                var subscriptionResponse = JsonConvert.DeserializeObject<UserInfoSubscriptionsViewModel>(content);
-                // A null body leaves all plan flags as they were.
-                if (subscriptionResponse != null)
+                client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
+                var uri = Settings.LakeAlertsApi + "api/UserInfo/GetSubscriptions";
+                var result = client.GetAsync(uri).Result;
+                if (result.StatusCode == HttpStatusCode.Unauthorized)
                 {
-                    if (subscriptionResponse.HasActivePushSubscription)
-                    {
-                        HasPushSubscription = true;
-                        OnPropertyChanged("HasPushSubscription");
-                        // The expiry is shown in its default string form after "Expires: ".
-                        PushSubscriptionExpiration = "Expires: " + subscriptionResponse.PushExpirationDate;
-                        OnPropertyChanged("PushSubscriptionExpiration");
-
-                        NoPushSubscription = false;
-                        OnPropertyChanged("NoPushSubscription");
-                    }
-                    else if(!subscriptionResponse.HasActivePushSubscription)
-                    {
-                        HasPushSubscription = false;
-                        OnPropertyChanged("HasPushSubscription");
-
-                        NoPushSubscription = true;
-                        OnPropertyChanged("NoPushSubscription");
-                    }
-                   
-                    if(subscriptionResponse.HasActiveSmsSubscription)
-                    {
-                        HasSmsSubscription = true;
-                        OnPropertyChanged("HasSmsSubscription");
-                        SmsSubscriptionExpiration = "Expires: " + subscriptionResponse.SmsExpirationDate;
-                        OnPropertyChanged("SmsSubscriptionExpiration");
-
-                        NoSmsSubscription = false;
-                        OnPropertyChanged("NoSmsSubscription");
-                    }
-                    else if (!subscriptionResponse.HasActiveSmsSubscription)
-                    {
-                        HasSmsSubscription = false;
-                        OnPropertyChanged("HasSmsSubscription");
-
-                        NoSmsSubscription = true;
-                        OnPropertyChanged("NoSmsSubscription");
-                    }
-
+                    // Remove Tokens
+                    SecureStorage.Remove("auth_token");
+                    SecureStorage.Remove("token_expiration");
+                    SecureStorage.Remove("user_id");
+                    // Change Logged In status.
+                    Application.Current.Properties["isLogged"] = false;
+                    Application.Current.Properties["isOnLake"] = false;
+                    CrossFirebasePushNotification.Current.UnsubscribeAll();
+                    IsLoggedIn = false;
+                    NotLoggedIn = true;
+                    OnPropertyChanged("IsLoggedIn");
+                    OnPropertyChanged("NotLoggedIn");
                 }
+                // A 401 is not a success status, so this block never runs after the one above.
+                if (result.IsSuccessStatusCode)
+                {
+                    var content = result.Content.ReadAsStringAsync().Result;
+                    var subscriptionResponse = JsonConvert.DeserializeObject<UserInfoSubscriptionsViewModel>(content);
+                    // A null body leaves all plan flags as they were.
+                    if (subscriptionResponse != null)
+                    {
+                        if (subscriptionResponse.HasActivePushSubscription)
+                        {
+                            HasPushSubscription = true;
+                            OnPropertyChanged("HasPushSubscription");
+                            // The expiry is shown in its default string form after "Expires: ".
+                            PushSubscriptionExpiration = "Expires: " + subscriptionResponse.PushExpirationDate;
+                            OnPropertyChanged("PushSubscriptionExpiration");
+
+                            NoPushSubscription = false;
+                            OnPropertyChanged("NoPushSubscription");
+                        }
+                        else if(!subscriptionResponse.HasActivePushSubscription)
+                        {
+                            HasPushSubscription = false;
+                            OnPropertyChanged("HasPushSubscription");
+
+                            NoPushSubscription = true;
+                            OnPropertyChanged("NoPushSubscription");
+                        }
+
+                        if(subscriptionResponse.HasActiveSmsSubscription)
+                        {
+                            HasSmsSubscription = true;
+                            OnPropertyChanged("HasSmsSubscription");
+                            SmsSubscriptionExpiration = "Expires: " + subscriptionResponse.SmsExpirationDate;
+                            OnPropertyChanged("SmsSubscriptionExpiration");
+
+                            NoSmsSubscription = false;
+                            OnPropertyChanged("NoSmsSubscription");
+                        }
+                        else if (!subscriptionResponse.HasActiveSmsSubscription)
+                        {
+                            HasSmsSubscription = false;
+                            OnPropertyChanged("HasSmsSubscription");
+
+                            NoSmsSubscription = true;
+                            OnPropertyChanged("NoSmsSubscription");
+                        }
+
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                // Offline, say: the tab keeps what it showed.
+                System.Console.WriteLine(ex.Message);
             }
             client.Dispose();
         }
@@ -506,65 +523,73 @@ namespace BrareNix.View_Models
 
             HttpClient client = new HttpClient();
             
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
-            var uri = Settings.LakeAlertsApi + "api/Auth/UserInfo";
-            var result = client.GetAsync(uri).Result;
-            if(result.StatusCode == HttpStatusCode.Unauthorized)
+            try
             {
-                // Remove Tokens
-                SecureStorage.Remove("auth_token");
-                SecureStorage.Remove("token_expiration");
-                SecureStorage.Remove("user_id");
-                // Change Logged In status.
-                Application.Current.Properties["isLogged"] = false;
-                Application.Current.Properties["isOnLake"] = false;
-                CrossFirebasePushNotification.Current.UnsubscribeAll();
-                IsLoggedIn = false;
-                NotLoggedIn = true;
-                OnPropertyChanged("IsLoggedIn");
-                OnPropertyChanged("NotLoggedIn");
+                client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
+                var uri = Settings.LakeAlertsApi + "api/Auth/UserInfo";
+                var result = client.GetAsync(uri).Result;
+                if(result.StatusCode == HttpStatusCode.Unauthorized)
+                {
+                    // Remove Tokens
+                    SecureStorage.Remove("auth_token");
+                    SecureStorage.Remove("token_expiration");
+                    SecureStorage.Remove("user_id");
+                    // Change Logged In status.
+                    Application.Current.Properties["isLogged"] = false;
+                    Application.Current.Properties["isOnLake"] = false;
+                    CrossFirebasePushNotification.Current.UnsubscribeAll();
+                    IsLoggedIn = false;
+                    NotLoggedIn = true;
+                    OnPropertyChanged("IsLoggedIn");
+                    OnPropertyChanged("NotLoggedIn");
+                }
+                if(result.IsSuccessStatusCode)
+                {
+                    var content = result.Content.ReadAsStringAsync().Result;
+                    var accountResponse = JsonConvert.DeserializeObject<UserInfoResponse>(content);
+                    Email = accountResponse.Email;
+                    OnPropertyChanged("Email");
+                    // Joins the names with one space, e.g. "First" and "Last" give "First Last".
+                    UserName = accountResponse.FirstName + " " + accountResponse.LastName;
+                    OnPropertyChanged("UserName");
+                    FirstName = accountResponse.FirstName;
+                    OnPropertyChanged("FirstName");
+                    LastName = accountResponse.LastName;
+                    OnPropertyChanged("LastName");
+                    // A null or empty number shows the text "not added" and sets NoPhone.
+                    if (String.IsNullOrEmpty(accountResponse.PhoneNumber))
+                    {
+                        Phone = "not added";
+                        OnPropertyChanged("Phone");
+                        HasPhone = false;
+                        OnPropertyChanged("HasPhone");
+
+                        NoPhone = true;
+                        OnPropertyChanged("NoPhone");
+                    }
+                    else
+                    {
+                        NoPhone = false;
+                        OnPropertyChanged("NoPhone");
+
+                        // Turns "+15551234567" into "5551234567", then "(5551234567", "(555) 1234567"
+                        // and "(555) 123-4567". If fewer than six characters remain after removing
+                        // "+1", Insert throws here, and the catch below only logs it.
+                        Phone = accountResponse.PhoneNumber.Replace("+1", "");
+                        Phone = Phone.Insert(0, "(");
+                        Phone = Phone.Insert(4, ") ");
+                        Phone = Phone.Insert(9, "-");
+                        OnPropertyChanged("Phone");
+                        HasPhone = true;
+                        OnPropertyChanged("HasPhone");
+                    }
+
+                }
             }
-            if(result.IsSuccessStatusCode)
+            catch (Exception ex)
             {
-                var content = result.Content.ReadAsStringAsync().Result;
-                var accountResponse = JsonConvert.DeserializeObject<UserInfoResponse>(content);
-                Email = accountResponse.Email;
-                OnPropertyChanged("Email");
-                // Joins the names with one space, e.g. "First" and "Last" give "First Last".
-                UserName = accountResponse.FirstName + " " + accountResponse.LastName;
-                OnPropertyChanged("UserName");
-                FirstName = accountResponse.FirstName;
-                OnPropertyChanged("FirstName");
-                LastName = accountResponse.LastName;
-                OnPropertyChanged("LastName");
-                // A null or empty number shows the text "not added" and sets NoPhone.
-                if (String.IsNullOrEmpty(accountResponse.PhoneNumber))
-                {
-                    Phone = "not added";
-                    OnPropertyChanged("Phone");
-                    HasPhone = false;
-                    OnPropertyChanged("HasPhone");
-
-                    NoPhone = true;
-                    OnPropertyChanged("NoPhone");
-                }
-                else
-                {
-                    NoPhone = false;
-                    OnPropertyChanged("NoPhone");
-
-                    // Turns "+15551234567" into "5551234567", then "(5551234567", "(555) 1234567"
-                    // and "(555) 123-4567". If fewer than six characters remain after removing
-                    // "+1", Insert throws here, and nothing in this method catches it.
-                    Phone = accountResponse.PhoneNumber.Replace("+1", "");
-                    Phone = Phone.Insert(0, "(");
-                    Phone = Phone.Insert(4, ") ");
-                    Phone = Phone.Insert(9, "-");
-                    OnPropertyChanged("Phone");
-                    HasPhone = true;
-                    OnPropertyChanged("HasPhone");
-                }
-                
+                // Offline, say: the tab keeps what it showed.
+                System.Console.WriteLine(ex.Message);
             }
 
             client.Dispose();
@@ -640,7 +665,8 @@ namespace BrareNix.View_Models
 
         /// <summary>
         /// Asks the server to stop alerts for this account. A 401 sends UnAuthorized, whose handler
-        /// logs out with false and so does not call this again.
+        /// logs out with false and so does not call this again. A failed request, offline say, is
+        /// only logged, so the logout goes on.
         /// </summary>
         private async Task UnsubscribeWebCall()
         {
@@ -654,11 +680,18 @@ namespace BrareNix.View_Models
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
 
             var uri = Settings.LakeAlertsApi + "api/Location/UnsubscibeAlerts";
-            var result = await client.GetAsync(uri);
-            if (result.StatusCode == HttpStatusCode.Unauthorized)
+            try
             {
-                //Trigger Unauthorized message
-                MessagingCenter.Send(this, "UnAuthorized");
+                var result = await client.GetAsync(uri);
+                if (result.StatusCode == HttpStatusCode.Unauthorized)
+                {
+                    //Trigger Unauthorized message
+                    MessagingCenter.Send(this, "UnAuthorized");
+                }
+            }
+            catch (Exception ex)
+            {
+                System.Console.WriteLine(ex.Message);
             }
 
             client.Dispose();
