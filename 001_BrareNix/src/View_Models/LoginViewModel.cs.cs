@@ -128,42 +128,43 @@ namespace BrareNix.View_Models
                             ContractResolver = new Newtonsoft.Json.Serialization.CamelCasePropertyNamesContractResolver()
                         }), System.Text.Encoding.UTF8, "application/json");
 
-                        var client = new HttpClient();
-                        var response = await client.PostAsync(Settings.WeatherAppApi + "api/auth/login", content);
-
-                        if (response.IsSuccessStatusCode)
+                        using (var client = new HttpClient())
                         {
-                            var result = await response.Content.ReadAsStringAsync();
-                            var loginReponse = JsonConvert.DeserializeObject<LoginResponse>(result);
-                            // Token, expiry and user id are all stored before the push
-                            // subscription reads user_id back.
-                            await SecureStorage.SetAsync("auth_token", loginReponse.Auth_Token);
-                            // Expiry is kept as DateTime ticks in a string. One tick is 100 ns, so
-                            // one second adds 10000000.
-                            await SecureStorage.SetAsync("token_expiration", loginReponse.Expires_In.Ticks.ToString());
-                            await SecureStorage.SetAsync("user_id", loginReponse.Id);
+                            var response = await client.PostAsync(Settings.WeatherAppApi + "api/auth/login", content);
 
-                            // The push topic is the user id just stored, so each account
-                            // subscribes to its own topic.
-                            var fcmToken = SecureStorage.GetAsync("user_id").Result;
-                            CrossFirebasePushNotification.Current.Subscribe(fcmToken);
+                            if (response.IsSuccessStatusCode)
+                            {
+                                var result = await response.Content.ReadAsStringAsync();
+                                var loginReponse = JsonConvert.DeserializeObject<LoginResponse>(result);
+                                // Token, expiry and user id are all stored before the push
+                                // subscription reads user_id back.
+                                await SecureStorage.SetAsync("auth_token", loginReponse.Auth_Token);
+                                // Expiry is kept as DateTime ticks in a string. One tick is 100 ns, so
+                                // one second adds 10000000.
+                                await SecureStorage.SetAsync("token_expiration", loginReponse.Expires_In.Ticks.ToString());
+                                await SecureStorage.SetAsync("user_id", loginReponse.Id);
 
-                            // This is set only after storage and subscription succeed. An
-                            // exception before here leaves the user on this page.
-                            Xamarin.Forms.Application.Current.Properties["isLogged"] = true;
+                                // The push topic is the user id just stored, so each account
+                                // subscribes to its own topic.
+                                var fcmToken = SecureStorage.GetAsync("user_id").Result;
+                                CrossFirebasePushNotification.Current.Subscribe(fcmToken);
 
-                            Application.Current.MainPage = new TabbedContainerPage();
+                                // This is set only after storage and subscription succeed. An
+                                // exception before here leaves the user on this page.
+                                Xamarin.Forms.Application.Current.Properties["isLogged"] = true;
+
+                                Application.Current.MainPage = new TabbedContainerPage();
+                            }
+                            else
+                            {
+                                // Any non-success status, not only 401, shows this message.
+                                ErrorMessage1 = "Invalid credentials please try again.";
+                                ShowError = true;
+                                OnPropertyChanged("ErrorMessage1");
+                                OnPropertyChanged("ShowError");
+
+                            }
                         }
-                        else
-                        {
-                            // Any non-success status, not only 401, shows this message.
-                            ErrorMessage1 = "Invalid credentials please try again.";
-                            ShowError = true;
-                            OnPropertyChanged("ErrorMessage1");
-                            OnPropertyChanged("ShowError");
-
-                        }
-                        client.Dispose();
                     }
                     else
                     {
@@ -178,9 +179,12 @@ namespace BrareNix.View_Models
                 }
                 catch (Exception ex)
                 {
-                    // Exceptions are only logged: no message is shown and the page stays as it
-                    // was.
+                    // Offline, say: the page stays as it was and says the sign-in failed.
                     Console.WriteLine($"Error on LoginCLicked: {ex.Message}");
+                    ErrorMessage1 = "Failed to sign in. Please try again";
+                    ShowError = true;
+                    OnPropertyChanged("ErrorMessage1");
+                    OnPropertyChanged("ShowError");
                 }
             }
             IsBusy = false;

@@ -158,49 +158,53 @@ namespace BrareNix.View_Models
                         System.Text.Encoding.UTF8,
                         "application/json");
 
-                        var client = new HttpClient();
-                        var response = await client.PostAsync(Settings.WeatherAppApi + "api/auth/register", content);
-
-                        if (response.IsSuccessStatusCode)
+                        using (var client = new HttpClient())
                         {
-                            var result = await response.Content.ReadAsStringAsync();
-                            // Registration answers with the same shape as sign-in, so the session
-                            // is stored the same way.
-                            var loginReponse = JsonConvert.DeserializeObject<LoginResponse>(result);
+                            var response = await client.PostAsync(Settings.WeatherAppApi + "api/auth/register", content);
 
-                            await SecureStorage.SetAsync("auth_token", loginReponse.Auth_Token);
-                            await SecureStorage.SetAsync("token_expiration", loginReponse.Expires_In.Ticks.ToString());
-                            await SecureStorage.SetAsync("user_id", loginReponse.Id);
+                            if (response.IsSuccessStatusCode)
+                            {
+                                var result = await response.Content.ReadAsStringAsync();
+                                // Registration answers with the same shape as sign-in, so the session
+                                // is stored the same way.
+                                var loginReponse = JsonConvert.DeserializeObject<LoginResponse>(result);
 
-                            var fcmToken = SecureStorage.GetAsync("user_id").Result;
-                            // The push topic is the stored user id, as in sign-in.
-                            CrossFirebasePushNotification.Current.Subscribe(fcmToken);
+                                await SecureStorage.SetAsync("auth_token", loginReponse.Auth_Token);
+                                await SecureStorage.SetAsync("token_expiration", loginReponse.Expires_In.Ticks.ToString());
+                                await SecureStorage.SetAsync("user_id", loginReponse.Id);
+
+                                var fcmToken = SecureStorage.GetAsync("user_id").Result;
+                                // The push topic is the stored user id, as in sign-in.
+                                CrossFirebasePushNotification.Current.Subscribe(fcmToken);
 
 
-							Xamarin.Forms.Application.Current.Properties["isLogged"] = true;
-                            Application.Current.MainPage = new TabbedContainerPage();
+    							Xamarin.Forms.Application.Current.Properties["isLogged"] = true;
+                                Application.Current.MainPage = new TabbedContainerPage();
+                            }
+                            else if (response.StatusCode == HttpStatusCode.Conflict)
+                            {
+                                ShowError = true;
+                                ErrorMessage1 = "User already exists.";
+                                OnPropertyChanged("ShowError");
+                                OnPropertyChanged(nameof(ErrorMessage1));
+                            }
+                            else
+                            {
+                                ErrorMessage1 = "Failed to register. Please try again";
+                                ShowError = true;
+                                OnPropertyChanged("ShowError");
+                                OnPropertyChanged(nameof(ErrorMessage1));
+                            }
                         }
-                        else if (response.StatusCode == HttpStatusCode.Conflict)
-                        {
-                            ShowError = true;
-                            ErrorMessage1 = "User already exists.";
-                            OnPropertyChanged("ShowError");
-                            OnPropertyChanged(nameof(ErrorMessage1));
-                        }
-                        else
-                        {
-                            ErrorMessage1 = "Failed to register. Please try again";
-                            ShowError = true;
-                            OnPropertyChanged("ShowError");
-                            OnPropertyChanged(nameof(ErrorMessage1));
-                        }
-                        client.Dispose();
                     }
                     catch (Exception ex)
                     {
-                        // Exceptions are only logged. ShowError stays false and no message is
-                        // shown.
+                        // Offline, say: the same message as a failed reply.
                         Console.WriteLine($"error: {ex.Message}");
+                        ErrorMessage1 = "Failed to register. Please try again";
+                        ShowError = true;
+                        OnPropertyChanged("ShowError");
+                        OnPropertyChanged(nameof(ErrorMessage1));
                     }
                 }
                 
