@@ -45,7 +45,7 @@ namespace BrareNix
                 ThresholdSelection = "25MPH";
             }
 
-            SetTheshold();
+            SetThreshold();
         }
 
         void OnThresholdChanged(object sender, CheckedChangedEventArgs e)
@@ -54,9 +54,9 @@ namespace BrareNix
             if (e.Value)
             {
                 RadioButton radioButton = sender as RadioButton;
-                // The label text must match the switch cases in SetTheshold exactly, e.g. "30MPH".
+                // The label text must match the switch cases in SetThreshold exactly, e.g. "30MPH".
                 ThresholdSelection = radioButton.Content.ToString();
-                SetTheshold();
+                SetThreshold();
                 Console.WriteLine(radioButton.Content);
             }
         }
@@ -66,7 +66,7 @@ namespace BrareNix
         /// three labels matches no case, so ThresholdId keeps its previous value and nothing is
         /// fetched.
         /// </summary>
-        void SetTheshold()
+        void SetThreshold()
         {
             switch (ThresholdSelection)
             {
@@ -126,7 +126,7 @@ namespace BrareNix
                 ThresholdSelection = "25MPH";
             }
 
-            SetTheshold();
+            SetThreshold();
         }
 
         public void RefreshAlertsClicked(object sender, EventArgs args) {
@@ -139,7 +139,7 @@ namespace BrareNix
             SelectedLake = picker.SelectedIndex;
             Application.Current.Properties["selectedLake"] = SelectedLake;
             // Called so the list is refetched for the new lake at the current threshold.
-            SetTheshold();
+            SetThreshold();
         }
 
         async void RefreshAlertsWebCall() {

@@ -20,7 +20,7 @@ using System.Runtime.CompilerServices;
 namespace BrareNix.View_Models
 {
     /// <summary>
-    /// View model behind the sign-in page. ShowError and ErrorMessage1 do not notify from their
+    /// View model behind the sign-in page. ShowError and ErrorMessage do not notify from their
     /// setters, so each change to them is followed by a manual OnPropertyChanged call.
     /// </summary>
     public class LoginViewModel : INotifyPropertyChanged
@@ -84,7 +84,7 @@ namespace BrareNix.View_Models
 
         public bool AcceptTermsOfUse { get; set; }
 
-		public string ErrorMessage1 { get; set;}
+		public string ErrorMessage { get; set;}
 
 		/// <summary>
 		/// The setter raises the change every time, even when the value is unchanged.
@@ -110,10 +110,10 @@ namespace BrareNix.View_Models
 
             if (!AcceptTermsOfUse)
             {
-                ErrorMessage1 = "You must accept the Terms of Use";
+                ErrorMessage = "You must accept the Terms of Use";
                 ShowError = true;
                 OnPropertyChanged("ShowError");
-                OnPropertyChanged(nameof(ErrorMessage1));
+                OnPropertyChanged(nameof(ErrorMessage));
             }
             else
             {
@@ -135,19 +135,19 @@ namespace BrareNix.View_Models
                             if (response.IsSuccessStatusCode)
                             {
                                 var result = await response.Content.ReadAsStringAsync();
-                                var loginReponse = JsonConvert.DeserializeObject<LoginResponse>(result);
+                                var loginResponse = JsonConvert.DeserializeObject<LoginResponse>(result);
                                 // Token, expiry and user id are all stored before the push
                                 // subscription reads user_id back.
-                                await SecureStorage.SetAsync("auth_token", loginReponse.Auth_Token);
+                                await SecureStorage.SetAsync("auth_token", loginResponse.Auth_Token);
                                 // Expiry is kept as DateTime ticks in a string. One tick is 100 ns, so
                                 // one second adds 10000000.
-                                await SecureStorage.SetAsync("token_expiration", loginReponse.Expires_In.Ticks.ToString());
-                                await SecureStorage.SetAsync("user_id", loginReponse.Id);
+                                await SecureStorage.SetAsync("token_expiration", loginResponse.Expires_In.Ticks.ToString());
+                                await SecureStorage.SetAsync("user_id", loginResponse.Id);
 
                                 // The push topic is the user id just stored, so each account
                                 // subscribes to its own topic.
-                                var fcmToken = SecureStorage.GetAsync("user_id").Result;
-                                CrossFirebasePushNotification.Current.Subscribe(fcmToken);
+                                var userId = SecureStorage.GetAsync("user_id").Result;
+                                CrossFirebasePushNotification.Current.Subscribe(userId);
 
                                 // This is set only after storage and subscription succeed. An
                                 // exception before here leaves the user on this page.
@@ -158,9 +158,9 @@ namespace BrareNix.View_Models
                             else
                             {
                                 // Any non-success status, not only 401, shows this message.
-                                ErrorMessage1 = "Invalid credentials please try again.";
+                                ErrorMessage = "Invalid credentials please try again.";
                                 ShowError = true;
-                                OnPropertyChanged("ErrorMessage1");
+                                OnPropertyChanged("ErrorMessage");
                                 OnPropertyChanged("ShowError");
 
                             }
@@ -168,9 +168,9 @@ namespace BrareNix.View_Models
                     }
                     else
                     {
-                        ErrorMessage1 = "Invalid email, please reenter your email address.";
+                        ErrorMessage = "Invalid email, please reenter your email address.";
                         ShowError = true;
-                        OnPropertyChanged(nameof(ErrorMessage1));
+                        OnPropertyChanged(nameof(ErrorMessage));
                         OnPropertyChanged("ShowError");
                     }
 
@@ -181,9 +181,9 @@ namespace BrareNix.View_Models
                 {
                     // Offline, say: the page stays as it was and says the sign-in failed.
                     Console.WriteLine($"Error on LoginCLicked: {ex.Message}");
-                    ErrorMessage1 = "Failed to sign in. Please try again";
+                    ErrorMessage = "Failed to sign in. Please try again";
                     ShowError = true;
-                    OnPropertyChanged("ErrorMessage1");
+                    OnPropertyChanged("ErrorMessage");
                     OnPropertyChanged("ShowError");
                 }
             }

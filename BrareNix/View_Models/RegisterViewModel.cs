@@ -22,7 +22,7 @@ namespace BrareNix.View_Models
 {
     /// <summary>
     /// View model for the registration page. As in sign-in, change events for ShowError and
-    /// ErrorMessage1 are raised by hand after each update.
+    /// ErrorMessage are raised by hand after each update.
     /// </summary>
     public class RegisterViewModel : INotifyPropertyChanged
     {
@@ -72,10 +72,10 @@ namespace BrareNix.View_Models
 
 			if (!AcceptTermsOfUse)
 			{
-				ErrorMessage1 = "You must accept the Terms of Use";
+				ErrorMessage = "You must accept the Terms of Use";
 				ShowError = true;
 				OnPropertyChanged("ShowError");
-				OnPropertyChanged(nameof(ErrorMessage1));
+				OnPropertyChanged(nameof(ErrorMessage));
 			}
 			else if(IsValidEmail(Email))
             {
@@ -103,22 +103,22 @@ namespace BrareNix.View_Models
 				catch (Exception)
 				{
 					ShowError = true;
-					ErrorMessage1 = "Vallidation failed please try again";
+					ErrorMessage = "Vallidation failed please try again";
 					OnPropertyChanged(nameof(ShowError));
-					OnPropertyChanged(nameof(ErrorMessage1));
+					OnPropertyChanged(nameof(ErrorMessage));
 				}
 				if (results.Any())
 				{
 					// Each message is appended after a space. Two failures give " The FirstName
 					// field is required. The LastName field is required."
-					ErrorMessage1 = "";
+					ErrorMessage = "";
 					foreach (var item in results)
 					{
-						ErrorMessage1 = ErrorMessage1 + " " + item.ErrorMessage;
+						ErrorMessage = ErrorMessage + " " + item.ErrorMessage;
 					}
 					ShowError = true;
 					OnPropertyChanged(nameof(ShowError));
-					OnPropertyChanged(nameof(ErrorMessage1));
+					OnPropertyChanged(nameof(ErrorMessage));
 				}
 
 				
@@ -130,9 +130,9 @@ namespace BrareNix.View_Models
                     if(Password != ConfirmPassword)
                     {
                         ShowError = true;
-                        ErrorMessage1 = "Passwords do not match";
+                        ErrorMessage = "Passwords do not match";
                         OnPropertyChanged("ShowError");
-                        OnPropertyChanged(nameof(ErrorMessage1));
+                        OnPropertyChanged(nameof(ErrorMessage));
                     }
 
                     // When the passwords both differ and are too short, this message replaces the
@@ -140,9 +140,9 @@ namespace BrareNix.View_Models
                     if(Password.Length < 6)
                     {
                         ShowError = true;
-                        ErrorMessage1 = "Passwords must be atleast 6 characters in length";
+                        ErrorMessage = "Passwords must be atleast 6 characters in length";
                         OnPropertyChanged("ShowError");
-                        OnPropertyChanged(nameof(ErrorMessage1));
+                        OnPropertyChanged(nameof(ErrorMessage));
                     }
                 }
                 // ShowError is the single gate: any failure set above, including a validation
@@ -167,15 +167,15 @@ namespace BrareNix.View_Models
                                 var result = await response.Content.ReadAsStringAsync();
                                 // Registration answers with the same shape as sign-in, so the session
                                 // is stored the same way.
-                                var loginReponse = JsonConvert.DeserializeObject<LoginResponse>(result);
+                                var loginResponse = JsonConvert.DeserializeObject<LoginResponse>(result);
 
-                                await SecureStorage.SetAsync("auth_token", loginReponse.Auth_Token);
-                                await SecureStorage.SetAsync("token_expiration", loginReponse.Expires_In.Ticks.ToString());
-                                await SecureStorage.SetAsync("user_id", loginReponse.Id);
+                                await SecureStorage.SetAsync("auth_token", loginResponse.Auth_Token);
+                                await SecureStorage.SetAsync("token_expiration", loginResponse.Expires_In.Ticks.ToString());
+                                await SecureStorage.SetAsync("user_id", loginResponse.Id);
 
-                                var fcmToken = SecureStorage.GetAsync("user_id").Result;
+                                var userId = SecureStorage.GetAsync("user_id").Result;
                                 // The push topic is the stored user id, as in sign-in.
-                                CrossFirebasePushNotification.Current.Subscribe(fcmToken);
+                                CrossFirebasePushNotification.Current.Subscribe(userId);
 
 
     							Xamarin.Forms.Application.Current.Properties["isLogged"] = true;
@@ -184,16 +184,16 @@ namespace BrareNix.View_Models
                             else if (response.StatusCode == HttpStatusCode.Conflict)
                             {
                                 ShowError = true;
-                                ErrorMessage1 = "User already exists.";
+                                ErrorMessage = "User already exists.";
                                 OnPropertyChanged("ShowError");
-                                OnPropertyChanged(nameof(ErrorMessage1));
+                                OnPropertyChanged(nameof(ErrorMessage));
                             }
                             else
                             {
-                                ErrorMessage1 = "Failed to register. Please try again";
+                                ErrorMessage = "Failed to register. Please try again";
                                 ShowError = true;
                                 OnPropertyChanged("ShowError");
-                                OnPropertyChanged(nameof(ErrorMessage1));
+                                OnPropertyChanged(nameof(ErrorMessage));
                             }
                         }
                     }
@@ -201,19 +201,19 @@ namespace BrareNix.View_Models
                     {
                         // Offline, say: the same message as a failed reply.
                         Console.WriteLine($"error: {ex.Message}");
-                        ErrorMessage1 = "Failed to register. Please try again";
+                        ErrorMessage = "Failed to register. Please try again";
                         ShowError = true;
                         OnPropertyChanged("ShowError");
-                        OnPropertyChanged(nameof(ErrorMessage1));
+                        OnPropertyChanged(nameof(ErrorMessage));
                     }
                 }
                 
             }
             else
             {
-                ErrorMessage1 = "Invalid email, please reenter your email address.";
+                ErrorMessage = "Invalid email, please reenter your email address.";
                 ShowError = true;
-                OnPropertyChanged(nameof(ErrorMessage1));
+                OnPropertyChanged(nameof(ErrorMessage));
                 OnPropertyChanged("ShowError");
             }
             IsBusy = false;
@@ -257,7 +257,7 @@ namespace BrareNix.View_Models
         
         public bool AcceptTermsOfUse { get; set; }
 
-        public string ErrorMessage1 { get; set; }
+        public string ErrorMessage { get; set; }
         public event PropertyChangedEventHandler PropertyChanged;
 
         private void OnPropertyChanged([CallerMemberName] string name = "") => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
