@@ -17,7 +17,6 @@ namespace BrareNix
         }
         protected void CurrentPageHasChanged(Object sender, EventArgs e)
         {
-            var page = Application.Current.MainPage;
             Console.WriteLine(e);
         }
     }

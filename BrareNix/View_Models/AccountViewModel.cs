@@ -118,8 +118,7 @@ namespace BrareNix.View_Models
             try
             {
                 //get auth token
-                string savedToken = SecureStorage.GetAsync("auth_token").Result;
-                string authToken = savedToken;
+                string authToken = SecureStorage.GetAsync("auth_token").Result;
 
                 using (HttpClient client = new HttpClient())
                 {
@@ -152,8 +151,7 @@ namespace BrareNix.View_Models
             try
             {
                 //get auth token
-                string savedToken = SecureStorage.GetAsync("auth_token").Result;
-                string authToken = savedToken;
+                string authToken = SecureStorage.GetAsync("auth_token").Result;
                 
                 // Phone is sent without the display punctuation, e.g. "(555) 123-4567" becomes
                 // "5551234567", and empty while it still reads "not added". Property names are
@@ -223,8 +221,7 @@ namespace BrareNix.View_Models
                 // Unsubscribe from FMC
                 CrossFirebasePushNotification.Current.UnsubscribeAll();
                 //get auth token
-                string savedToken = SecureStorage.GetAsync("auth_token").Result;
-                string authToken = savedToken;
+                string authToken = SecureStorage.GetAsync("auth_token").Result;
 
                 HttpClient client = new HttpClient();
 
@@ -415,8 +412,7 @@ namespace BrareNix.View_Models
             }
             //Get Subscriptions
             //get auth token
-            string savedToken = SecureStorage.GetAsync("auth_token").Result;
-            string authToken = savedToken;
+            string authToken = SecureStorage.GetAsync("auth_token").Result;
 
             HttpClient client = new HttpClient();
             try
@@ -518,8 +514,7 @@ namespace BrareNix.View_Models
             }
             //Get account info
             //get auth token
-            string savedToken = SecureStorage.GetAsync("auth_token").Result;
-            string authToken = savedToken;
+            string authToken = SecureStorage.GetAsync("auth_token").Result;
 
             HttpClient client = new HttpClient();
             
@@ -671,8 +666,7 @@ namespace BrareNix.View_Models
         private async Task UnsubscribeWebCall()
         {
             //get auth token
-            string savedToken = SecureStorage.GetAsync("auth_token").Result;
-            string authToken = savedToken;
+            string authToken = SecureStorage.GetAsync("auth_token").Result;
 
             HttpClient client = new HttpClient();
 

@@ -98,7 +98,7 @@ namespace BrareNix.View_Models
 					registerRequest.AcceptTermsOfUse = AcceptTermsOfUse;
 					// Only the results list is used. Each failed [Required] or [EmailAddress] rule
 					// adds one entry.
-					var isValid = TryValidate(registerRequest, out results);
+					TryValidate(registerRequest, out results);
 				}
 				catch (Exception)
 				{

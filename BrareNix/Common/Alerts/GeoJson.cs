@@ -61,9 +61,7 @@ namespace BrareNix.Common.Alerts
                 {
                     // The second number of each position goes to X and the first to Y. Test points
                     // must use the same order.
-                    var lon = coordinates[1];
-                    var lat = coordinates[0];
-                    point.Add(new PointF { X = lon, Y = lat });
+                    point.Add(new PointF { X = coordinates[1], Y = coordinates[0] });
                 }
             }
             Polygon = point.ToArray();
