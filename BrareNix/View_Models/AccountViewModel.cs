@@ -218,7 +218,7 @@ namespace BrareNix.View_Models
         {
             if (await Application.Current.MainPage.DisplayAlert("Are you sure?", "Removing your aaccount will remove all data associated with it.", "Yes", "No"))
             {
-                // Unsubscribe from FMC
+                // Unsubscribe from FCM
                 CrossFirebasePushNotification.Current.UnsubscribeAll();
                 //get auth token
                 string authToken = SecureStorage.GetAsync("auth_token").Result;
